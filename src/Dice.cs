@@ -1,0 +1,24 @@
+public class Dice : UnityEngine.MonoBehaviour
+{
+    /// <summary>
+    /// Public so Unity serializes it; inspector values override this default.
+    /// </summary>
+    public int value = 1;
+
+    public Dice() 
+    {
+       return;
+    }
+
+    // Start is called before the first frame update
+    private void Start()
+    {
+        return;
+    }
+
+    // Update is called once per frame
+    private void Update()
+    {
+        return;
+    }
+}
