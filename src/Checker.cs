@@ -40,6 +40,12 @@ public class Checker : MonoBehaviour
         Collected
     }
 
+    public enum Type
+    {
+        opponent,
+        checker
+    }
+
     public JSONObject toJson()
     {
         JSONObject jsonSend = new JSONObject(JSONObject.Type.OBJECT);
@@ -190,114 +196,7 @@ public class Checker : MonoBehaviour
                     // else sends the piece back.
                     if (qwe.unlocked)
                     {
-                        // The piece is taken out of its old column before being added to the new
-                        // one so it is never listed twice.
-                        this.RemoveCheckerFromColumn();
-                        qwe.columnCheckers.Add(this);
-
-                        // Distance in columns, always positive whichever direction the color
-                        // moves; for example a move from 19 to 25 gives 6.
-                        float distance = Mathf.Abs(qwe.columnNo - this.columnNo);
-
-                        Debug.Log(" Table.instance.doubleMoveCount " + Table.instance.doubleMoveCount);
-                        // The undo record is taken before columnNo and rowNo are overwritten
-                        // below, so it holds the starting square.
-                        DiceDialog.recordMove(new UndoChecker(this, this.columnNo, this.rowNo));
-
-                        // On a double the dice values stay until every step is used;
-                        // doubleMoveCount counts the steps left.
-                        if (Table.instance.dice1.GetComponent<Dice>().value == Table.instance.dice2.GetComponent<Dice>().value && Table.instance.doubleMoveCount > 0)
-                        {
-                            // True when the distance is an exact multiple of the die; for example
-                            // dice 3-3 and distance 6 takes 2 steps off the count.
-                            if (distance / Table.instance.dice1.GetComponent<Dice>().value == (int)distance / Table.instance.dice1.GetComponent<Dice>().value)
-                            {
-                                Table.instance.doubleMoveCount -= ((int)distance / Table.instance.dice1.GetComponent<Dice>().value);
-                                DiceDialog.playDice(Table.instance.dice1.GetComponent<Dice>().value);
-                            }
-                            else if (Table.instance.dice1.GetComponent<Dice>().value > distance)
-                            {
-                                // A shorter than die move, as in bearing off, still uses one whole
-                                // step; for example die 5 and distance 3 costs 0 + 1 = 1.
-                                Table.instance.doubleMoveCount -= (((int)distance / Table.instance.dice1.GetComponent<Dice>().value) + 1);
-                                DiceDialog.playDice(Table.instance.dice1.GetComponent<Dice>().value);
-                            }
-                            // Both dice are cleared only after the last step of the double is
-                            // used.
-                            if (Table.instance.doubleMoveCount == 0)
-                            {
-                                Table.instance.dice1.GetComponent<Dice>().value = 0;
-                                Table.instance.dice2.GetComponent<Dice>().value = 0;
-                                DiceDialog.playDice(Table.instance.dice1.GetComponent<Dice>().value);
-                            }
-                        }
-                        else if (distance == Table.instance.dice1.GetComponent<Dice>().value)
-                        {
-                            DiceDialog.playDice(Table.instance.dice1.GetComponent<Dice>().value);
-                            Table.instance.dice1.GetComponent<Dice>().value = 0;
-                        }
-                        else if (distance == Table.instance.dice2.GetComponent<Dice>().value)
-                        {
-                            DiceDialog.playDice(Table.instance.dice2.GetComponent<Dice>().value);
-                            Table.instance.dice2.GetComponent<Dice>().value = 0;
-                        }
-                        else if (distance == Table.instance.dice1.GetComponent<Dice>().value + Table.instance.dice2.GetComponent<Dice>().value)
-                        {
-                            DiceDialog.playDice(Table.instance.dice1.GetComponent<Dice>().value);
-                            DiceDialog.playDice(Table.instance.dice2.GetComponent<Dice>().value);
-                            Table.instance.dice1.GetComponent<Dice>().value = 0;
-                            Table.instance.dice2.GetComponent<Dice>().value = 0;
-                        }
-                        else if (Table.instance.dice2.GetComponent<Dice>().value == 0 || (Table.instance.dice1.GetComponent<Dice>().value <= Table.instance.dice2.GetComponent<Dice>().value && Table.instance.dice1.GetComponent<Dice>().value != 0))
-                        {
-                            if (Table.instance.dice1.GetComponent<Dice>().value >= distance)
-                            {
-                                DiceDialog.playDice(Table.instance.dice1.GetComponent<Dice>().value);
-                                Table.instance.dice1.GetComponent<Dice>().value = 0;
-                            }
-                            else if (Table.instance.dice2.GetComponent<Dice>().value >= distance)
-                            {
-                                DiceDialog.playDice(Table.instance.dice2.GetComponent<Dice>().value);
-                                Table.instance.dice2.GetComponent<Dice>().value = 0;
-                            }                            
-                        }
-                        else if (Table.instance.dice1.GetComponent<Dice>().value == 0 || (Table.instance.dice2.GetComponent<Dice>().value < Table.instance.dice1.GetComponent<Dice>().value && Table.instance.dice2.GetComponent<Dice>().value != 0))
-                        {
-                            if (Table.instance.dice2.GetComponent<Dice>().value >= distance)
-                            {
-                                DiceDialog.playDice(Table.instance.dice2.GetComponent<Dice>().value);
-                                Table.instance.dice2.GetComponent<Dice>().value = 0;
-                            }
-                            else if (Table.instance.dice1.GetComponent<Dice>().value >= distance)
-                            {
-                                DiceDialog.playDice(Table.instance.dice1.GetComponent<Dice>().value);
-                                Table.instance.dice1.GetComponent<Dice>().value = 0;
-                            }                            
-                        }
-
-                        // Snapshot taken before the column and row change, so the message carries
-                        // both the old and the new position.
-                        JSONObject prevChecker = this.toJson();
-                        this.columnNo = qwe.columnNo;
-                        // The row is the index at the top of the new column, since the piece was
-                        // just appended there.
-                        this.rowNo = qwe.columnCheckers.Count - 1;
-                        this.DeselectChecker();
-
-                        int endTurn = Table.instance.CheckEndGame();
-
-                        // Only with AI level 0, a game against a human, is the move sent to the
-                        // server; endTurn carries the result of the end-game check.
-                        if (Table.AILevel == 0)
-                        {
-                            JSONObject jsonSend = new JSONObject(JSONObject.Type.OBJECT);
-                            jsonSend.AddField("IsMovePossible", true);
-                            jsonSend.AddField("prevChecker", prevChecker);
-                            jsonSend.AddField("checker", this.toJson());
-                            jsonSend.AddField("endTurn", endTurn);
-
-                            SocketNode.emit("playChecker", jsonSend);
-                        }                        
+                        this.moveTo(qwe);
                     }
                     else
                     {
@@ -312,6 +211,119 @@ public class Checker : MonoBehaviour
             }
 
         }
+    }
+
+    public void moveTo(Column _column)
+    {
+        Column qwe = _column;
+        // The piece is taken out of its old column before being added to the new
+        // one so it is never listed twice.
+        this.RemoveCheckerFromColumn();
+        qwe.columnCheckers.Add(this);
+
+        // Distance in columns, always positive whichever direction the color
+        // moves; for example a move from 19 to 25 gives 6.
+        float distance = Mathf.Abs(qwe.columnNo - this.columnNo);
+
+        Debug.Log(" Table.instance.doubleMoveCount " + Table.instance.doubleMoveCount);
+        // The undo record is taken before columnNo and rowNo are overwritten
+        // below, so it holds the starting square.
+        DiceDialog.recordMove(new UndoChecker(this, this.columnNo, this.rowNo));
+
+        // On a double the dice values stay until every step is used;
+        // doubleMoveCount counts the steps left.
+        if (Table.instance.dice1.GetComponent<Dice>().value == Table.instance.dice2.GetComponent<Dice>().value && Table.instance.doubleMoveCount > 0)
+        {
+            // True when the distance is an exact multiple of the die; for example
+            // dice 3-3 and distance 6 takes 2 steps off the count.
+            if (distance / Table.instance.dice1.GetComponent<Dice>().value == (int)distance / Table.instance.dice1.GetComponent<Dice>().value)
+            {
+                Table.instance.doubleMoveCount -= ((int)distance / Table.instance.dice1.GetComponent<Dice>().value);
+                DiceDialog.playDice(Table.instance.dice1.GetComponent<Dice>().value);
+            }
+            else if (Table.instance.dice1.GetComponent<Dice>().value > distance)
+            {
+                // A shorter than die move, as in bearing off, still uses one whole
+                // step; for example die 5 and distance 3 costs 0 + 1 = 1.
+                Table.instance.doubleMoveCount -= (((int)distance / Table.instance.dice1.GetComponent<Dice>().value) + 1);
+                DiceDialog.playDice(Table.instance.dice1.GetComponent<Dice>().value);
+            }
+            // Both dice are cleared only after the last step of the double is
+            // used.
+            if (Table.instance.doubleMoveCount == 0)
+            {
+                Table.instance.dice1.GetComponent<Dice>().value = 0;
+                Table.instance.dice2.GetComponent<Dice>().value = 0;
+                DiceDialog.playDice(Table.instance.dice1.GetComponent<Dice>().value);
+            }
+        }
+        else if (distance == Table.instance.dice1.GetComponent<Dice>().value)
+        {
+            DiceDialog.playDice(Table.instance.dice1.GetComponent<Dice>().value);
+            Table.instance.dice1.GetComponent<Dice>().value = 0;
+        }
+        else if (distance == Table.instance.dice2.GetComponent<Dice>().value)
+        {
+            DiceDialog.playDice(Table.instance.dice2.GetComponent<Dice>().value);
+            Table.instance.dice2.GetComponent<Dice>().value = 0;
+        }
+        else if (distance == Table.instance.dice1.GetComponent<Dice>().value + Table.instance.dice2.GetComponent<Dice>().value)
+        {
+            DiceDialog.playDice(Table.instance.dice1.GetComponent<Dice>().value);
+            DiceDialog.playDice(Table.instance.dice2.GetComponent<Dice>().value);
+            Table.instance.dice1.GetComponent<Dice>().value = 0;
+            Table.instance.dice2.GetComponent<Dice>().value = 0;
+        }
+        else if (Table.instance.dice2.GetComponent<Dice>().value == 0 || (Table.instance.dice1.GetComponent<Dice>().value <= Table.instance.dice2.GetComponent<Dice>().value && Table.instance.dice1.GetComponent<Dice>().value != 0))
+        {
+            if (Table.instance.dice1.GetComponent<Dice>().value >= distance)
+            {
+                DiceDialog.playDice(Table.instance.dice1.GetComponent<Dice>().value);
+                Table.instance.dice1.GetComponent<Dice>().value = 0;
+            }
+            else if (Table.instance.dice2.GetComponent<Dice>().value >= distance)
+            {
+                DiceDialog.playDice(Table.instance.dice2.GetComponent<Dice>().value);
+                Table.instance.dice2.GetComponent<Dice>().value = 0;
+            }                            
+        }
+        else if (Table.instance.dice1.GetComponent<Dice>().value == 0 || (Table.instance.dice2.GetComponent<Dice>().value < Table.instance.dice1.GetComponent<Dice>().value && Table.instance.dice2.GetComponent<Dice>().value != 0))
+        {
+            if (Table.instance.dice2.GetComponent<Dice>().value >= distance)
+            {
+                DiceDialog.playDice(Table.instance.dice2.GetComponent<Dice>().value);
+                Table.instance.dice2.GetComponent<Dice>().value = 0;
+            }
+            else if (Table.instance.dice1.GetComponent<Dice>().value >= distance)
+            {
+                DiceDialog.playDice(Table.instance.dice1.GetComponent<Dice>().value);
+                Table.instance.dice1.GetComponent<Dice>().value = 0;
+            }                            
+        }
+
+        // Snapshot taken before the column and row change, so the message carries
+        // both the old and the new position.
+        JSONObject prevChecker = this.toJson();
+        this.columnNo = qwe.columnNo;
+        // The row is the index at the top of the new column, since the piece was
+        // just appended there.
+        this.rowNo = qwe.columnCheckers.Count - 1;
+        this.DeselectChecker();
+
+        int endTurn = Table.instance.CheckEndGame();
+
+        // Only with AI level 0, a game against a human, is the move sent to the
+        // server; endTurn carries the result of the end-game check.
+        if (Table.AILevel == 0)
+        {
+            JSONObject jsonSend = new JSONObject(JSONObject.Type.OBJECT);
+            jsonSend.AddField("IsMovePossible", true);
+            jsonSend.AddField("prevChecker", prevChecker);
+            jsonSend.AddField("checker", this.toJson());
+            jsonSend.AddField("endTurn", endTurn);
+
+            SocketNode.emit("playChecker", jsonSend);
+        }                        
     }
 
     /// <summary>

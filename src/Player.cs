@@ -3,6 +3,11 @@ using UnityEngine.UI;
 
 public class Player : MonoBehaviour {
 
+    public enum Type {
+        human,
+        ai
+    }
+
     public ControllerType controllerType;
     public Controller controller;
     public int no;

@@ -8,7 +8,6 @@ using WebSocketSharp;
 
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using DoOnMainThread;
 
 public class SocketNode : MonoBehaviour
 {
@@ -20,7 +19,7 @@ public class SocketNode : MonoBehaviour
 	public static SocketNode instance;
 	private bool isReConnect = false;
 	private WebSocket m_webSocket;
-	private Dictionary<string, SocketAction> handlers;
+	private Dictionary<string, SocketAction> handlers = new Dictionary<string, SocketAction>();
 
 	private SocketAction openAction;
 	public Coroutine amIStillAliveCheckCoroutine;
@@ -65,7 +64,7 @@ public class SocketNode : MonoBehaviour
 				return false;
 			}
 
-			return m_webSocket.IsConnected;
+			return m_webSocket.ReadyState == WebSocketState.Open;
 		}
 	}
 
@@ -123,7 +122,7 @@ public class SocketNode : MonoBehaviour
 
 	public void close()
 	{
-		if (m_webSocket != null && m_webSocket.IsConnected)
+		if (m_webSocket != null && m_webSocket.ReadyState == WebSocketState.Open)
 		{
 			m_webSocket.Close ();
 		}
@@ -131,7 +130,8 @@ public class SocketNode : MonoBehaviour
 
 	public void emitClass(string _serverListenerName, JSONObject _json)
 	{
-		m_webSocket.Send ("42[\"" + _serverListenerName + "\"," + _json + "]");
+		if (IsConnected)
+			m_webSocket.Send ("42[\"" + _serverListenerName + "\"," + _json + "]");
 	}
 
 	public void removeListenerClass(string _listenerName)
@@ -329,7 +329,7 @@ public class SocketNode : MonoBehaviour
 
 	IEnumerator amIStillAliveCheck()
 	{
-		if (m_webSocket.IsConnected)
+		if (m_webSocket.ReadyState == WebSocketState.Open)
 		{
 			addListener("amIStillAliveResponse", onAmIStillAliveResponse);
 

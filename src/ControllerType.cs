@@ -1,0 +1,5 @@
+public enum ControllerType {
+	PLAYER,
+	AI,
+	NETWORK
+}
