@@ -72,6 +72,7 @@ public static class Host
 		{
 			node("Board" + i, _cache.settingsDialogPrefab.boardContent);
 		}
+		_cache.profileDialogPrefab.logoutFacebookButton.SetActive(false);
 		build<SwitchButton>("SwitchButtonAutoDice", _cache.settingsDialogPrefab.transform);
 		_cache.diceDialogPrefab.backMoveButton.transform.SetParent(_cache.diceDialogPrefab.insideRect);
 		return _cache.gameObject;
@@ -187,7 +188,14 @@ public static class Host
 		Component _component = _type == typeof(GameObject) ? node(_name, _parent).transform : build(_type, _name, _parent);
 		if (m_keys.TryGetValue(_name, out string _text))
 		{
-			(_component as Text ?? label(string.Empty, _component.transform)).text = _text;
+			if (_component is Text _label)
+			{
+				_label.text = _text;
+			}
+			else
+			{
+				label(_text, _component.transform);
+			}
 		}
 		return _type == typeof(GameObject) ? _component.gameObject : _component;
 	}

@@ -1,13 +1,29 @@
-// Stand-in for the IAPUtils billing service: there is no store, so a purchase answers unpaid unless a test sets paidForTests.
+// Stand-in for the IAPUtils billing service: there is no store, so a purchase answers unpaid, a frame later, unless a test sets paidForTests.
+using System.Collections;
 using System.Globalization;
+using UnityEngine;
 
-public class IAPUtils
+public class IAPUtils : MonoBehaviour
 {
 	public delegate void PurchaseAction(bool _result, JSONObject _data);
 
-	public static IAPUtils instance = new IAPUtils();
+	private static IAPUtils m_instance;
 
 	public bool paidForTests;
+
+	public static IAPUtils instance
+	{
+		get
+		{
+			if (!m_instance)
+			{
+				GameObject _store = new GameObject("IAPUtils");
+				DontDestroyOnLoad(_store);
+				m_instance = _store.AddComponent<IAPUtils>();
+			}
+			return m_instance;
+		}
+	}
 
 	public string getProductLocalizedString(string _productId)
 	{
@@ -17,10 +33,16 @@ public class IAPUtils
 
 	public void purchaseItem(string _productId, PurchaseAction _callback)
 	{
+		StartCoroutine(answer(_productId, _callback));
+	}
+
+	private IEnumerator answer(string _productId, PurchaseAction _callback)
+	{
+		yield return null;
 		if (!paidForTests)
 		{
 			_callback(false, null);
-			return;
+			yield break;
 		}
 		JSONObject _product = new JSONObject(JSONObject.Type.OBJECT);
 		_product.AddField("productId", _productId);

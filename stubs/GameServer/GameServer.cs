@@ -1,5 +1,6 @@
 // Stand-in for the game server: a socket.io (EIO=3, text frames) listener, one Connection per client.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.WebSockets;
@@ -18,6 +19,7 @@ public class GameServer
 
 	private readonly HttpListener m_listener = new HttpListener();
 	private readonly Lobby m_lobby = new Lobby();
+	private readonly List<Connection> m_connections = new List<Connection>();
 	public string url;
 
 	public static GameServer start(string _address, int _port)
@@ -33,6 +35,10 @@ public class GameServer
 	public void stop()
 	{
 		m_listener.Close();
+		lock (m_connections)
+		{
+			m_connections.ForEach(_connection => _connection.close());
+		}
 	}
 
 	private async Task acceptLoop()
@@ -62,6 +68,10 @@ public class GameServer
 		}
 		WebSocket _socket = (await _context.AcceptWebSocketAsync(null)).WebSocket;
 		Connection _connection = new Connection(_socket);
+		lock (m_connections)
+		{
+			m_connections.Add(_connection);
+		}
 		byte[] _buffer = new byte[16384];
 		try
 		{
@@ -88,6 +98,10 @@ public class GameServer
 		}
 		finally
 		{
+			lock (m_connections)
+			{
+				m_connections.Remove(_connection);
+			}
 			m_lobby.disconnect(_connection);
 		}
 	}
@@ -145,7 +159,13 @@ internal class Connection
 	{
 		lock (m_socket)
 		{
-			m_socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None).GetAwaiter().GetResult();
+			try
+			{
+				m_socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None).GetAwaiter().GetResult();
+			}
+			catch (Exception)
+			{
+			}
 		}
 	}
 }
