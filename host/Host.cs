@@ -83,6 +83,7 @@ public static class Host
 		GameMenu _menu = build<GameMenu>("Canvas");
 		_menu.yourTurnColor = new Color(0, 1, 0, 1);
 		node("Hand", _menu.howtoSlideDice);
+		_menu.TutorialText.transform.SetParent(_menu.howtoSlideDice);
 
 		Table _table = new GameObject("Table") { tag = "Table" }.AddComponent<Table>();
 		_table.columns = Enumerable.Range(0, 26).Select(i => column("Column" + i, "Column", i)).ToList();

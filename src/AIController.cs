@@ -151,10 +151,10 @@ public class AIController : Controller {
             // same test repeats throughout the class.
             if((Table.instance.columns[dice1Value].columnCheckers.Count == 1 && Table.instance.columns[dice1Value].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[dice1Value].columnCheckers.Count > 1 && Table.instance.columns[dice1Value].columnCheckers[1].type == (int)Checker.Type.checker))
             {
-                // On doubles, bear off as many checkers from the exact column as both the stack
-                // and the remaining moves allow. For example, three checkers and four moves take
-                // three and leave one.
-                int maksCollect = Mathf.Min(Table.instance.columns[dice1Value].columnCheckers.Count, movesLeft);
+                // On doubles, bear off as many own checkers from the exact column as both the stack
+                // and the remaining moves allow; a prisoner under them stays. For example, three
+                // checkers and four moves take three and leave one.
+                int maksCollect = Mathf.Min(Table.instance.columns[dice1Value].columnCheckers.FindAll(item => item.type == (int)Checker.Type.checker).Count, movesLeft);
                 for(int i = 0; i < maksCollect; i++)
                 {
                     Table.instance.columns[0].columnCheckers.Add(Table.instance.columns[dice1Value].columnCheckers[Table.instance.columns[dice1Value].columnCheckers.Count - 1]);
@@ -1257,7 +1257,7 @@ public class AIController : Controller {
                         {
                             // Restarts the scan from the top, since the loop decrement runs next.
                             // This lets a checker that just moved be moved again.
-                            i = 24;
+                            i = 25;
                         }
                     }
 

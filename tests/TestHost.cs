@@ -17,6 +17,9 @@ public static class TestHost
 		DoOnMainThread.ExecuteOnMainThread.Clear();
 		Common.selectedLang = "en";
 		Common.ownedBoards = null;
+		Common.xpForWin = null;
+		Common.xpForLost = null;
+		GameMenu.isHowtoSlideDiceActive = true;
 		UserData.resetPlayer();
 		FacebookUtils.instance = new FacebookUtils();
 		TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);

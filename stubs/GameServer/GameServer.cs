@@ -34,11 +34,11 @@ public class GameServer
 
 	public void stop()
 	{
-		m_listener.Close();
 		lock (m_connections)
 		{
 			m_connections.ForEach(_connection => _connection.close());
 		}
+		m_listener.Close();
 	}
 
 	private async Task acceptLoop()

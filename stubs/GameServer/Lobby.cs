@@ -57,7 +57,7 @@ internal class Lobby
 						.Select(_u => new JsonObject { ["username"] = _u.username, ["fbid"] = _u.fbid, ["week_xp"] = _u.weekXp, ["avatar"] = _u.avatar }).ToArray()));
 					break;
 				case "getRankings":
-					IEnumerable<User> _users = text(_params["type"]) == "friends" ? m_users.Values.Where(_u => _u == _user || (_u.fbid != "" && _user.friends.Contains(_u.fbid))) : m_users.Values;
+					IEnumerable<User> _users = text(_params["type"]) == "friends" ? m_users.Values.Where(_u => _u == _user || friends(_user, _u)) : m_users.Values;
 					_from.emit("getRankingsResponse", new JsonArray(_users.OrderByDescending(_u => _u.xp)
 						.Select(_u => new JsonObject { ["username"] = _u.username, ["fbid"] = _u.fbid, ["won"] = _u.won, ["lost"] = _u.lost, ["xp"] = _u.xp, ["avatar"] = _u.avatar }).ToArray()));
 					break;
@@ -176,7 +176,7 @@ internal class Lobby
 	{
 		m_waiting.Remove(_from);
 		_from.selectedBoard = _selectedBoard;
-		Connection _rival = (_firstFacebook ? m_waiting.FirstOrDefault(_c => _c.user.fbid != "" && _from.user.friends.Contains(_c.user.fbid)) : null) ?? m_waiting.FirstOrDefault();
+		Connection _rival = (_firstFacebook ? m_waiting.FirstOrDefault(_c => friends(_from.user, _c.user)) : null) ?? m_waiting.FirstOrDefault();
 		if (_rival == null)
 		{
 			m_waiting.Add(_from);
@@ -205,6 +205,12 @@ internal class Lobby
 	{
 		_from.match?.rivalOf(_from)?.emit("rivalLeftTable", new JsonObject());
 		_from.match = null;
+	}
+
+	// A friendship is mutual: either login's friends may name the other.
+	private static bool friends(User _a, User _b)
+	{
+		return (_b.fbid != "" && _a.friends.Contains(_b.fbid)) || (_a.fbid != "" && _b.friends.Contains(_a.fbid));
 	}
 
 	private static string text(JsonNode _node)
