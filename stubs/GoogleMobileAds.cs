@@ -1,6 +1,5 @@
 // Stand-in for Google Mobile Ads (GoogleMobileAds.Api): ads load at once, and a shown interstitial opens and closes.
 using System;
-using System.Collections.Generic;
 
 namespace GoogleMobileAds.Api
 {
@@ -20,49 +19,36 @@ namespace GoogleMobileAds.Api
 
 	public class AdRequest
 	{
-		public List<string> Keywords = new List<string>();
-		public Gender Gender;
-		public DateTime Birthday;
-		public bool TagForChildDirectedTreatment;
-		public Dictionary<string, string> Extras = new Dictionary<string, string>();
-
 		public class Builder
 		{
-			private AdRequest request = new AdRequest();
-
 			public Builder AddKeyword(string _keyword)
 			{
-				request.Keywords.Add(_keyword);
 				return this;
 			}
 
 			public Builder SetGender(Gender _gender)
 			{
-				request.Gender = _gender;
 				return this;
 			}
 
 			public Builder SetBirthday(DateTime _birthday)
 			{
-				request.Birthday = _birthday;
 				return this;
 			}
 
 			public Builder TagForChildDirectedTreatment(bool _tag)
 			{
-				request.TagForChildDirectedTreatment = _tag;
 				return this;
 			}
 
 			public Builder AddExtra(string _key, string _value)
 			{
-				request.Extras[_key] = _value;
 				return this;
 			}
 
 			public AdRequest Build()
 			{
-				return request;
+				return new AdRequest();
 			}
 		}
 	}
@@ -102,24 +88,16 @@ namespace GoogleMobileAds.Api
 
 	public class BannerView : AdView
 	{
-		public AdSize size;
-		public AdPosition position;
-		public bool visible;
-
 		public BannerView(string _adUnitId, AdSize _size, AdPosition _position) : base(_adUnitId)
 		{
-			size = _size;
-			position = _position;
 		}
 
 		public void Show()
 		{
-			visible = loaded;
 		}
 
 		public void Destroy()
 		{
-			visible = false;
 			loaded = false;
 		}
 	}

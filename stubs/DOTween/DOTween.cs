@@ -5,14 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening.Core;
 
-namespace DG
-{
-	// Keeps the namespace in the assembly so the game's `using DG;` compiles.
-	internal static class NamespaceMarker
-	{
-	}
-}
-
 namespace DG.Tweening.Plugins.Options
 {
 	// Keeps the namespace in the assembly so the game's `using DG.Tweening.Plugins.Options;` compiles.
@@ -31,7 +23,7 @@ namespace DG.Tweening
 {
 	public delegate void TweenCallback();
 
-	public enum Ease { Unset, Linear, OutQuad, InBack, OutBack, OutBounce }
+	public enum Ease { Linear, OutQuad, InBack, OutBack, OutBounce }
 
 	public enum LoopType { Restart, Yoyo }
 

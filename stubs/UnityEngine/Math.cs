@@ -14,17 +14,11 @@ namespace UnityEngine
 			y = _y;
 		}
 
-		public static Vector2 zero => new Vector2(0, 0);
-
 		public static Vector2 operator +(Vector2 _a, Vector2 _b) => new Vector2(_a.x + _b.x, _a.y + _b.y);
 		public static Vector2 operator -(Vector2 _a, Vector2 _b) => new Vector2(_a.x - _b.x, _a.y - _b.y);
 		public static Vector2 operator *(Vector2 _a, float _d) => new Vector2(_a.x * _d, _a.y * _d);
-		public static implicit operator Vector3(Vector2 _v) => new Vector3(_v.x, _v.y, 0);
-		public static implicit operator Vector2(Vector3 _v) => new Vector2(_v.x, _v.y);
 
 		public static Vector2 LerpUnclamped(Vector2 _a, Vector2 _b, float _t) => _a + (_b - _a) * _t;
-
-		public override string ToString() => string.Format("({0:F1}, {1:F1})", x, y);
 	}
 
 	public struct Vector3
@@ -53,7 +47,6 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 _a, Vector3 _b) => new Vector3(_a.x - _b.x, _a.y - _b.y, _a.z - _b.z);
 		public static Vector3 operator -(Vector3 _a) => new Vector3(-_a.x, -_a.y, -_a.z);
 		public static Vector3 operator *(Vector3 _a, float _d) => new Vector3(_a.x * _d, _a.y * _d, _a.z * _d);
-		public static Vector3 operator *(float _d, Vector3 _a) => _a * _d;
 		public static Vector3 operator /(Vector3 _a, float _d) => new Vector3(_a.x / _d, _a.y / _d, _a.z / _d);
 
 		public static float Dot(Vector3 _a, Vector3 _b) => _a.x * _b.x + _a.y * _b.y + _a.z * _b.z;
@@ -80,12 +73,7 @@ namespace UnityEngine
 			a = _a;
 		}
 
-		public Color(float _r, float _g, float _b) : this(_r, _g, _b, 1)
-		{
-		}
-
 		public static Color white => new Color(1, 1, 1, 1);
-		public static Color black => new Color(0, 0, 0, 1);
 		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
 
 		public static Color LerpUnclamped(Color _a, Color _b, float _t) => new Color(_a.r + (_b.r - _a.r) * _t, _a.g + (_b.g - _a.g) * _t, _a.b + (_b.b - _a.b) * _t, _a.a + (_b.a - _a.a) * _t);
@@ -98,11 +86,8 @@ namespace UnityEngine
 		public const float PI = (float)Math.PI;
 
 		public static int Abs(int _value) => Math.Abs(_value);
-		public static float Abs(float _value) => Math.Abs(_value);
 		public static int Max(int _a, int _b) => Math.Max(_a, _b);
-		public static float Max(float _a, float _b) => Math.Max(_a, _b);
 		public static int Min(int _a, int _b) => Math.Min(_a, _b);
-		public static float Min(float _a, float _b) => Math.Min(_a, _b);
 		public static int Clamp(int _value, int _min, int _max) => _value < _min ? _min : _value > _max ? _max : _value;
 		public static float Clamp(float _value, float _min, float _max) => _value < _min ? _min : _value > _max ? _max : _value;
 		public static float Clamp01(float _value) => Clamp(_value, 0f, 1f);
@@ -116,8 +101,6 @@ namespace UnityEngine
 		private static System.Random m_random = new System.Random();
 
 		public static int Range(int _min, int _max) => _max <= _min ? _min : m_random.Next(_min, _max);
-
-		public static float Range(float _min, float _max) => _min + (float)m_random.NextDouble() * (_max - _min);
 	}
 
 	public struct Ray

@@ -45,8 +45,6 @@ namespace UnityEngine
 		}
 
 		public static T Instantiate<T>(T _original) where T : Object => (T)Engine.instantiate(_original);
-
-		public static Object Instantiate(Object _original) => Engine.instantiate(_original);
 	}
 
 	public sealed class GameObject : Object

@@ -50,7 +50,6 @@ namespace UnityEngine
 
 	public enum TextureFormat
 	{
-		RGBA32 = 4,
 		ETC2_RGB = 45
 	}
 
