@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;//for List
+using System.Collections.Concurrent;
 using System.Linq;//For the Linq extension
 
 /// <summary>
@@ -9,7 +10,7 @@ using System.Linq;//For the Linq extension
 /// </summary>
 public class DoOnMainThread : MonoBehaviour
 {
-    public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+    public static readonly ConcurrentQueue<Action> ExecuteOnMainThread = new ConcurrentQueue<Action>();
 
     /// <summary>
     /// Runs every queued action, including ones added during the loop. If an action throws, the
@@ -18,10 +19,11 @@ public class DoOnMainThread : MonoBehaviour
     public virtual void Update()
     {
         //while there are tasks in the queue
-        while (ExecuteOnMainThread.Count > 0)
+        Action _task;
+        while (ExecuteOnMainThread.TryDequeue(out _task))
         {
             //Take each task and execute
-            ExecuteOnMainThread.Dequeue().Invoke();
+            _task.Invoke();
         }
     }
 }

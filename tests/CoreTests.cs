@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using WebSocketSharp;
@@ -60,6 +61,27 @@ public class CoreTests
 		Assert.Equal("1.234.567", Common.addSeperator(1234567));
 		Assert.Equal("123.456", Common.addSeperator(123456));
 		Assert.Equal("-4.500", Common.addSeperator(-4500));
+	}
+
+	[Fact]
+	public void theMainThreadRunsEveryActionTheSocketThreadQueues()
+	{
+		DoOnMainThread _runner = new GameObject("runner").AddComponent<DoOnMainThread>();
+		int _ran = 0;
+		Thread _socket = new Thread(() =>
+		{
+			for (int i = 0; i < 200000; i++)
+			{
+				DoOnMainThread.ExecuteOnMainThread.Enqueue(() => _ran++);
+			}
+		});
+		_socket.Start();
+		while (_socket.IsAlive)
+		{
+			_runner.Update();
+		}
+		_runner.Update();
+		Assert.Equal(200000, _ran);
 	}
 
 	private static MessageEventArgs frame(string _data)
