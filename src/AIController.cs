@@ -139,6 +139,30 @@ public class AIController : Controller {
         return cnt;
     }
 
+    /// <summary>
+    /// Whether our checker on home column _column may go _steps steps of _dice: each column it
+    /// lands on above 0 must be open, and a die larger than needed bears off only the highest
+    /// checker.
+    /// </summary>
+    bool MayMoveHome(int _column, int _dice, int _steps = 1)
+    {
+        for (int i = 1; i <= _steps && _column - _dice * i > 0; i++)
+        {
+            if (Table.instance.columns[_column - _dice * i].columnCheckers.Count > 1 && Table.instance.columns[_column - _dice * i].columnCheckers[1].type != (int)Checker.Type.checker)
+            {
+                return false;
+            }
+        }
+        for (int i = _column + 1; i <= 6 && _column - _dice * _steps < 0; i++)
+        {
+            if ((Table.instance.columns[i].columnCheckers.Count == 1 && Table.instance.columns[i].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[i].columnCheckers.Count > 1 && Table.instance.columns[i].columnCheckers[1].type == (int)Checker.Type.checker))
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
     void CollectCheckers(int dice1Value, int dice2Value, List<int> sources, List<int> targets, int movesLeft)
     {
         // Checkers move toward lower indices and column 0 receives borne-off checkers, so a die of
@@ -189,7 +213,7 @@ public class AIController : Controller {
             {
                 if(movesLeft >= k &&  dice1Value * k <= 6)
                 {
-                    if ((Table.instance.columns[dice1Value * k].columnCheckers.Count == 1 && Table.instance.columns[dice1Value * k].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[dice1Value * k].columnCheckers.Count > 1 && Table.instance.columns[dice1Value * k].columnCheckers[1].type == (int)Checker.Type.checker))
+                    if (((Table.instance.columns[dice1Value * k].columnCheckers.Count == 1 && Table.instance.columns[dice1Value * k].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[dice1Value * k].columnCheckers.Count > 1 && Table.instance.columns[dice1Value * k].columnCheckers[1].type == (int)Checker.Type.checker)) && MayMoveHome(dice1Value * k, dice1Value, k))
                     {
                         Table.instance.columns[0].columnCheckers.Add(Table.instance.columns[dice1Value * k].columnCheckers[Table.instance.columns[dice1Value * k].columnCheckers.Count - 1]);
                         Table.instance.columns[dice1Value * k].columnCheckers.RemoveAt(Table.instance.columns[dice1Value * k].columnCheckers.Count - 1);
@@ -257,7 +281,7 @@ public class AIController : Controller {
                 if (movesLeft > 0)
                 {
 
-                    if ((Table.instance.columns[k].columnCheckers.Count == 1 && Table.instance.columns[k].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[k].columnCheckers.Count > 1 && Table.instance.columns[k].columnCheckers[1].type == (int)Checker.Type.checker))
+                    if (((Table.instance.columns[k].columnCheckers.Count == 1 && Table.instance.columns[k].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[k].columnCheckers.Count > 1 && Table.instance.columns[k].columnCheckers[1].type == (int)Checker.Type.checker)) && MayMoveHome(k, dice1Value))
                     {
                         // Moving down from column k lands on k - d while that is above 0.
                         // Otherwise the checker goes to column 0.
@@ -280,7 +304,7 @@ public class AIController : Controller {
                         {
                             for (int k1 = k; k1 >= 1; k1--)
                             {
-                                if ((Table.instance.columns[k1].columnCheckers.Count == 1 && Table.instance.columns[k1].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[k1].columnCheckers.Count > 1 && Table.instance.columns[k1].columnCheckers[1].type == (int)Checker.Type.checker))
+                                if (((Table.instance.columns[k1].columnCheckers.Count == 1 && Table.instance.columns[k1].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[k1].columnCheckers.Count > 1 && Table.instance.columns[k1].columnCheckers[1].type == (int)Checker.Type.checker)) && MayMoveHome(k1, dice1Value))
                                 {
                                     if (k1 - dice1Value > 0)
                                     {
@@ -301,7 +325,7 @@ public class AIController : Controller {
                                     {
                                         for (int k2 = k1; k2 >= 1; k2--)
                                         {
-                                            if ((Table.instance.columns[k2].columnCheckers.Count == 1 && Table.instance.columns[k2].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[k2].columnCheckers.Count > 1 && Table.instance.columns[k2].columnCheckers[1].type == (int)Checker.Type.checker))
+                                            if (((Table.instance.columns[k2].columnCheckers.Count == 1 && Table.instance.columns[k2].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[k2].columnCheckers.Count > 1 && Table.instance.columns[k2].columnCheckers[1].type == (int)Checker.Type.checker)) && MayMoveHome(k2, dice1Value))
                                             {
                                                 if (k2 - dice1Value > 0)
                                                 {
@@ -321,7 +345,7 @@ public class AIController : Controller {
                                                 {
                                                     for (int k3 = k2; k3 >= 1; k3--)
                                                     {
-                                                        if ((Table.instance.columns[k3].columnCheckers.Count == 1 && Table.instance.columns[k3].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[k3].columnCheckers.Count > 1 && Table.instance.columns[k3].columnCheckers[1].type == (int)Checker.Type.checker))
+                                                        if (((Table.instance.columns[k3].columnCheckers.Count == 1 && Table.instance.columns[k3].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[k3].columnCheckers.Count > 1 && Table.instance.columns[k3].columnCheckers[1].type == (int)Checker.Type.checker)) && MayMoveHome(k3, dice1Value))
                                                         {
                                                             if (k3 - dice1Value > 0)
                                                             {
@@ -485,7 +509,7 @@ public class AIController : Controller {
             // Only one die is left, or neither die matched a column, so try one checker on the sum
             // column. For example, dice 4 and 2 take a checker from 6 through 4 to 0. If one die
             // is already 0 this is simply that die's column again.
-            if ((Table.instance.columns[dice1Value + dice2Value].columnCheckers.Count == 1 && Table.instance.columns[dice1Value + dice2Value].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[dice1Value + dice2Value].columnCheckers.Count > 1 && Table.instance.columns[dice1Value + dice2Value].columnCheckers[1].type == (int)Checker.Type.checker))
+            if (((Table.instance.columns[dice1Value + dice2Value].columnCheckers.Count == 1 && Table.instance.columns[dice1Value + dice2Value].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[dice1Value + dice2Value].columnCheckers.Count > 1 && Table.instance.columns[dice1Value + dice2Value].columnCheckers[1].type == (int)Checker.Type.checker)) && MayMoveHome(dice1Value + dice2Value, Mathf.Min(dice1Value, dice2Value)))
             {
                 Table.instance.columns[0].columnCheckers.Add(Table.instance.columns[dice1Value + dice2Value].columnCheckers[Table.instance.columns[dice1Value + dice2Value].columnCheckers.Count - 1]);
                 Table.instance.columns[dice1Value + dice2Value].columnCheckers.RemoveAt(Table.instance.columns[dice1Value + dice2Value].columnCheckers.Count - 1);
@@ -508,14 +532,15 @@ public class AIController : Controller {
 
 
             // Otherwise each remaining die moves the highest own checker in the home columns,
-            // 6..1, bearing it off when the die overshoots. The larger die is played first.
+            // 6..1, that may move, bearing it off when the die overshoots. The larger die is
+            // played first.
             if(dice1Value > dice2Value)
             {
                 if (dice1Value != 0)
                 {
                     for (int i = 6; i > 0; i--)
                     {
-                        if ((Table.instance.columns[i].columnCheckers.Count == 1 && Table.instance.columns[i].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[i].columnCheckers.Count > 1 && Table.instance.columns[i].columnCheckers[1].type == (int)Checker.Type.checker))
+                        if (((Table.instance.columns[i].columnCheckers.Count == 1 && Table.instance.columns[i].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[i].columnCheckers.Count > 1 && Table.instance.columns[i].columnCheckers[1].type == (int)Checker.Type.checker)) && MayMoveHome(i, dice1Value))
                         {
                             if (i - dice1Value > 0)
                             {
@@ -538,7 +563,7 @@ public class AIController : Controller {
                 {
                     for (int i = 6; i > 0; i--)
                     {
-                        if ((Table.instance.columns[i].columnCheckers.Count == 1 && Table.instance.columns[i].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[i].columnCheckers.Count > 1 && Table.instance.columns[i].columnCheckers[1].type == (int)Checker.Type.checker))
+                        if (((Table.instance.columns[i].columnCheckers.Count == 1 && Table.instance.columns[i].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[i].columnCheckers.Count > 1 && Table.instance.columns[i].columnCheckers[1].type == (int)Checker.Type.checker)) && MayMoveHome(i, dice2Value))
                         {
                             if ((i - dice2Value) > 0)
                                 {
@@ -566,7 +591,7 @@ public class AIController : Controller {
                 {
                     for (int i = 6; i > 0; i--)
                     {
-                        if ((Table.instance.columns[i].columnCheckers.Count == 1 && Table.instance.columns[i].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[i].columnCheckers.Count > 1 && Table.instance.columns[i].columnCheckers[1].type == (int)Checker.Type.checker))
+                        if (((Table.instance.columns[i].columnCheckers.Count == 1 && Table.instance.columns[i].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[i].columnCheckers.Count > 1 && Table.instance.columns[i].columnCheckers[1].type == (int)Checker.Type.checker)) && MayMoveHome(i, dice2Value))
                         {
                             if (i - dice2Value > 0)
                             {
@@ -589,7 +614,7 @@ public class AIController : Controller {
                 {
                     for (int i = 6; i > 0; i--)
                     {
-                        if ((Table.instance.columns[i].columnCheckers.Count == 1 && Table.instance.columns[i].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[i].columnCheckers.Count > 1 && Table.instance.columns[i].columnCheckers[1].type == (int)Checker.Type.checker))
+                        if (((Table.instance.columns[i].columnCheckers.Count == 1 && Table.instance.columns[i].columnCheckers[0].type == (int)Checker.Type.checker) || (Table.instance.columns[i].columnCheckers.Count > 1 && Table.instance.columns[i].columnCheckers[1].type == (int)Checker.Type.checker)) && MayMoveHome(i, dice1Value))
                         {
                             if (i - dice1Value > 0)
                             {

@@ -182,7 +182,7 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void theAIBearsOffItsOwnCheckersOnly()
+	public void theAIBearsOffItsOwnCheckersOnlyOverOpenColumns()
 	{
 		start(1);
 		lay((1, "WW"), (2, "WBB"), (6, many('B', 13)));
@@ -193,5 +193,14 @@ public class RulesTests
 		Assert.Equal(new[] { "6>0 6>5" }, steps(candidates(6, 1)));
 		lay((0, many('B', 13)), (2, "BB"));
 		Assert.Equal(new[] { "2>0 2>0" }, steps(candidates(6, 5)));
+
+		lay((0, many('B', 13)), (1, "WW"), (3, "B"), (4, "B"), (13, many('W', 13)));
+		Assert.Equal(new[] { "3>0" }, steps(candidates(3, 3)));
+		lay((0, many('B', 13)), (1, "WW"), (2, "B"), (5, "B"), (13, many('W', 13)));
+		Assert.Equal(new[] { "" }, steps(candidates(4, 4)));
+		lay((0, many('B', 13)), (1, "WW"), (2, "BB"), (13, many('W', 13)));
+		Assert.Equal(new[] { "" }, steps(candidates(1, 1)));
+		lay((0, many('B', 13)), (2, "B"), (3, "WW"), (4, "B"), (13, many('W', 13)));
+		Assert.Equal(new[] { "4>1 2>1" }, steps(candidates(3, 1)));
 	}
 }
