@@ -103,8 +103,8 @@ public class AdsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Asks for a banner only when none exists; a failed load or a close clears bannerView, so the
-    /// next call asks again.
+    /// Asks for a banner only when none exists; a failed load or a close destroys the banner and
+    /// clears bannerView, so the next call asks again.
     /// </summary>
     public void showBanner()
     {
@@ -147,7 +147,7 @@ public class AdsManager : MonoBehaviour
         // Register for ad events.
         bannerView.OnAdLoaded += this.HandleAdLoaded;
         bannerView.OnAdFailedToLoad += this.HandleAdFailedToLoad;
-        bannerView.OnAdLoaded += this.HandleAdOpened;
+        bannerView.OnAdOpening += this.HandleAdOpened;
         bannerView.OnAdClosed += this.HandleAdClosed;
         bannerView.OnAdLeavingApplication += this.HandleAdLeftApplication;
 
@@ -166,7 +166,7 @@ public class AdsManager : MonoBehaviour
     public void HandleAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         print("HandleFailedToReceiveAd event received with message: " + args.Message);
-        bannerView = null;
+        destroyBanner();
     }
 
     public void HandleAdOpened(object sender, EventArgs args)
@@ -182,7 +182,7 @@ public class AdsManager : MonoBehaviour
     public void HandleAdClosed(object sender, EventArgs args)
     {
         print("HandleAdClosed event received");
-        bannerView = null;
+        destroyBanner();
     }
 
     public void HandleAdLeftApplication(object sender, EventArgs args)
@@ -193,6 +193,11 @@ public class AdsManager : MonoBehaviour
     public void RequestInterstitial()
     {
         string adUnitId = "YOUR_INTERSTITIAL_AD_UNIT_ID";
+
+        if (interstitial != null)
+        {
+            interstitial.Destroy();
+        }
 
         // Initialize an InterstitialAd.
         interstitial = new InterstitialAd(adUnitId);

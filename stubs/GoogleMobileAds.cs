@@ -75,6 +75,11 @@ namespace GoogleMobileAds.Api
 			OnAdLoaded?.Invoke(this, EventArgs.Empty);
 		}
 
+		public void Destroy()
+		{
+			loaded = false;
+		}
+
 		protected void raiseOpening()
 		{
 			OnAdOpening?.Invoke(this, EventArgs.Empty);
@@ -94,11 +99,6 @@ namespace GoogleMobileAds.Api
 
 		public void Show()
 		{
-		}
-
-		public void Destroy()
-		{
-			loaded = false;
 		}
 	}
 
