@@ -97,7 +97,7 @@ public class ProfileDialog : MonoBehaviour
 	
 	public void onGetRankingsResponse(JSONObject msg)
 	{
-		// One-shot listener, removed on the first reply to getRank.
+		// One-shot listener, removed on the first reply to getRank or when the dialog closes.
 		SocketNode.removeListener("getRankResponse");
 
 		profileRank.text = msg.GetField("rank").i + ". " + Lang.getText("PLACE");
@@ -163,6 +163,7 @@ public class ProfileDialog : MonoBehaviour
 	private void hideClass()
 	{
 		isHiding = true;
+		SocketNode.removeListener("getRankResponse");
 
 		insideRect.transform.DOScale (0, tweenDuration).SetEase(Ease.InBack);
 		cancelButtonRect.transform.DOScale (0, tweenDuration).SetEase(Ease.InBack);

@@ -78,7 +78,8 @@ public class RankingsDialog : MonoBehaviour
 			friendsText.color = new Color(allText.color.r, allText.color.g, allText.color.b, 1);
 		}
 
-		// The listener is added on every tab click and removed on the first response.
+		// The listener is added on every tab click and removed on the first response or when the
+		// dialog closes.
 		SocketNode.addListener("getRankingsResponse", onGetRankingsResponse);
 		JSONObject _params = new JSONObject(JSONObject.Type.OBJECT);
 		_params.AddField("type", _value);
@@ -128,6 +129,7 @@ public class RankingsDialog : MonoBehaviour
 	private void hideClass()
 	{
 		isHiding = true;
+		SocketNode.removeListener("getRankingsResponse");
 
 		insideRect.transform.DOScale (0, tweenDuration).SetEase(Ease.InBack);
 		cancelButtonRect.transform.DOScale (0, tweenDuration).SetEase(Ease.InBack);

@@ -1,8 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Text;
 using System.IO.Compression;
+using System.Net.Security;
+using System.Security.Authentication;
 
 using WebSocketSharp;
 
@@ -12,14 +15,14 @@ using UnityEngine.SceneManagement;
 public class SocketNode : MonoBehaviour
 {
 	public static string siteRoot = "http://www.game-server.example/hapis/";
-	public static string nodeJsUrl = "ws://www.game-server.example:6001/socket.io/?EIO=3&transport=websocket";
+	public static string nodeJsUrl = "wss://www.game-server.example:6001/socket.io/?EIO=3&transport=websocket";
 
 	public delegate void SocketAction(JSONObject message);
 
 	public static SocketNode instance;
 	private bool isReConnect = false;
 	private WebSocket m_webSocket;
-	private Dictionary<string, SocketAction> handlers = new Dictionary<string, SocketAction>();
+	private IDictionary<string, SocketAction> handlers = new ConcurrentDictionary<string, SocketAction>();
 
 	private SocketAction openAction;
 	public Coroutine amIStillAliveCheckCoroutine;
@@ -103,9 +106,14 @@ public class SocketNode : MonoBehaviour
 		}
 		else
 		{
-			handlers = new Dictionary<string, SocketAction>();
+			handlers = new ConcurrentDictionary<string, SocketAction>();
 
 			m_webSocket = new WebSocket(nodeJsUrl);
+			if (m_webSocket.IsSecure)
+			{
+				m_webSocket.SslConfiguration.EnabledSslProtocols = SslProtocols.Tls12;
+				m_webSocket.SslConfiguration.ServerCertificateValidationCallback = (_sender, _certificate, _chain, _errors) => _errors == SslPolicyErrors.None;
+			}
 			m_webSocket.OnOpen += OnOpen;
 			m_webSocket.OnMessage += OnMessage;
 			m_webSocket.OnError += OnError;

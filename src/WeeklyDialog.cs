@@ -89,6 +89,7 @@ public class WeeklyDialog : MonoBehaviour {
 
     private void hideClass() {
         isHiding = true;
+        SocketNode.removeListener("getWeekListResponse");
 
         insideRect.DOScale(0f, tweenDuration).SetEase(Ease.InBack);
         cancelButtonRect.DOScale(0f, tweenDuration).SetEase(Ease.InBack);
