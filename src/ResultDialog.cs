@@ -140,7 +140,7 @@ public class ResultDialog : MonoBehaviour
 			UserData.player.lost++;
 
 			resultText.text = Lang.getText("YOU_HAVE_LOST");
-			infoText.text = Lang.getText("YOU_LOST_INFO", new object[]{credits});
+			infoText.text = Lang.getText("YOU_LOST_INFO", new object[]{xp});
 			bgrImage.color = loserColor;
 		}
 
