@@ -10,7 +10,7 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class Checker : MonoBehaviour
 {
-    public Checker.State state = State.Idle;
+    public State state = State.Idle;
 
     public const int WHITE = 0;
     public const int BLACK = 1;
@@ -66,9 +66,9 @@ public class Checker : MonoBehaviour
     /// </summary>
     public void fromJson(JSONObject _json)
     {
-        this.type = (int)_json.GetField("type").i;
-        this.rowNo = (int)_json.GetField("rowNo").i;
-        this.columnNo = (int)_json.GetField("columnNo").i;
+        this.type = _json.GetField("type").i;
+        this.rowNo = _json.GetField("rowNo").i;
+        this.columnNo = _json.GetField("columnNo").i;
     }
 
 
@@ -100,17 +100,17 @@ public class Checker : MonoBehaviour
                 {
                     if (raycastColumn.unlocked == true)
                     {
-                        (raycastColumn.GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(0f, 255f, 0f, 0.45f));
+                        raycastColumn.GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(0f, 255f, 0f, 0.45f));
                     }
                     // The previously pointed column goes back to yellow if it is still a legal
                     // target, or to fully transparent if it is not.
                     if (Table.instance.raycastColumn.unlocked == true)
                     {
-                        (Table.instance.raycastColumn.GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                        Table.instance.raycastColumn.GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                     }
                     else
                     {
-                        (Table.instance.raycastColumn.GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 255f, 0f));
+                        Table.instance.raycastColumn.GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 255f, 0f));
                     }
                     Table.instance.raycastColumn = raycastColumn;
                 }
@@ -123,7 +123,7 @@ public class Checker : MonoBehaviour
                 {
                     if (Table.instance.columns[i].unlocked == true)
                     {
-                        (Table.instance.columns[i].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                        Table.instance.columns[i].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                         Table.instance.raycastColumn = Table.instance.emptyColumn;
                     }
                 }
@@ -171,15 +171,15 @@ public class Checker : MonoBehaviour
 
                 if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 100f))
                 {
-                    Column qwe;
+                    Column targetColumn;
 
                     if (hit.transform.tag == "Column")
                     {
-                        qwe = (Column)hit.transform.GetComponent<Column>();
+                        targetColumn = hit.transform.GetComponent<Column>();
                     }
                     else if (hit.transform.tag == "Checker")
                     {
-                        qwe = Table.instance.columns[(hit.transform.GetComponent<Checker>().columnNo)];
+                        targetColumn = Table.instance.columns[(hit.transform.GetComponent<Checker>().columnNo)];
                     }
                     else if (hit.transform.tag == "Table")
                     {
@@ -194,9 +194,9 @@ public class Checker : MonoBehaviour
 
                     // Only columns unlocked by CheckIfMoveIsPossible accept the drop; anything
                     // else sends the piece back.
-                    if (qwe.unlocked)
+                    if (targetColumn.unlocked)
                     {
-                        this.moveTo(qwe);
+                        this.moveTo(targetColumn);
                     }
                     else
                     {
@@ -215,15 +215,14 @@ public class Checker : MonoBehaviour
 
     public void moveTo(Column _column)
     {
-        Column qwe = _column;
         // The piece is taken out of its old column before being added to the new
         // one so it is never listed twice.
         this.RemoveCheckerFromColumn();
-        qwe.columnCheckers.Add(this);
+        _column.columnCheckers.Add(this);
 
         // Distance in columns, always positive whichever direction the color
         // moves; for example a move from 19 to 25 gives 6.
-        float distance = Mathf.Abs(qwe.columnNo - this.columnNo);
+        float distance = Mathf.Abs(_column.columnNo - this.columnNo);
 
         Debug.Log(" Table.instance.doubleMoveCount " + Table.instance.doubleMoveCount);
         // The undo record is taken before columnNo and rowNo are overwritten
@@ -304,10 +303,10 @@ public class Checker : MonoBehaviour
         // Snapshot taken before the column and row change, so the message carries
         // both the old and the new position.
         JSONObject prevChecker = this.toJson();
-        this.columnNo = qwe.columnNo;
+        this.columnNo = _column.columnNo;
         // The row is the index at the top of the new column, since the piece was
         // just appended there.
-        this.rowNo = qwe.columnCheckers.Count - 1;
+        this.rowNo = _column.columnCheckers.Count - 1;
         this.DeselectChecker();
 
         int endTurn = Table.instance.CheckEndGame();
@@ -386,7 +385,7 @@ public class Checker : MonoBehaviour
     public bool CheckIfMoveIsPossible(bool visual = true)
     {
         int i;
-        bool flag = false;
+        bool isMovePossible = false;
 
         // A bottom piece with an opposite-colored piece directly on it is pinned and cannot move.
         if (this.rowNo == 0 && Table.instance.columns[this.columnNo].columnCheckers.Count > 1)
@@ -417,10 +416,10 @@ public class Checker : MonoBehaviour
                             {
                                 if (visual == true)
                                 {
-                                    (Table.instance.columns[i].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                    Table.instance.columns[i].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                     Table.instance.columns[i].unlocked = true;
                                 }
-                                flag = true;
+                                isMovePossible = true;
                             }
                         }
                     }
@@ -437,10 +436,10 @@ public class Checker : MonoBehaviour
                         {
                             if (visual == true)
                             {
-                                (Table.instance.columns[i].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                Table.instance.columns[i].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                 Table.instance.columns[i].unlocked = true;
                             }
-                            flag = true;
+                            isMovePossible = true;
                         }
                     }
 
@@ -454,10 +453,10 @@ public class Checker : MonoBehaviour
                         {
                             if (visual == true)
                             {
-                                (Table.instance.columns[i].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                Table.instance.columns[i].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                 Table.instance.columns[i].unlocked = true;
                             }
-                            flag = true;
+                            isMovePossible = true;
                         }
                     }
 
@@ -477,10 +476,10 @@ public class Checker : MonoBehaviour
                             {
                                 if (visual == true)
                                 {
-                                    (Table.instance.columns[i].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                    Table.instance.columns[i].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                     Table.instance.columns[i].unlocked = true;
                                 }
-                                flag = true;
+                                isMovePossible = true;
                             }
                         }
                     }
@@ -492,7 +491,7 @@ public class Checker : MonoBehaviour
             {
                 if (Table.instance.dice1.GetComponent<Dice>().value > 0 && Table.instance.dice2.GetComponent<Dice>().value > 0 && Table.instance.dice1.GetComponent<Dice>().value == Table.instance.dice2.GetComponent<Dice>().value && Table.instance.doubleMoveCount > 0)
                 {
-                    bool flag2 = false;
+                    bool isExactCollect = false;
                     // j starts at 0 and runs up to the step count, so an exact bear-off with any
                     // number of remaining steps is found.
                     for (int j = 0; j <= Table.instance.doubleMoveCount; j++)
@@ -501,18 +500,18 @@ public class Checker : MonoBehaviour
                         {
                             if (visual == true)
                             {
-                                (Table.instance.columns[25].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                Table.instance.columns[25].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                 Table.instance.columns[25].unlocked = true;
                             }
-                            flag = true;
-                            flag2 = true;
+                            isMovePossible = true;
+                            isExactCollect = true;
                             break;
                         }
                     }
 
-                    if (flag2 == false)
+                    if (isExactCollect == false)
                     {
-                        bool flag3 = false;
+                        bool hasCheckerBehind = false;
                         // A die larger than needed may bear off only if no white piece stands on a
                         // higher column of the home section, columns 19 up to this one.
                         for (i = this.columnNo - 1; i >= 19; i--)
@@ -525,7 +524,7 @@ public class Checker : MonoBehaviour
                                 if ((Table.instance.columns[i].columnCheckers.Count == 1 && Table.instance.columns[i].columnCheckers[0].type == Checker.WHITE) ||
                                     (Table.instance.columns[i].columnCheckers.Count > 1 && Table.instance.columns[i].columnCheckers[1].type == Checker.WHITE))
                                 {
-                                    flag3 = true;
+                                    hasCheckerBehind = true;
                                     break;
                                 }
                             }
@@ -533,14 +532,14 @@ public class Checker : MonoBehaviour
 
                         // For example a piece on column 22 with a 5 reaches 27, beyond 25, so it
                         // may bear off when nothing stands behind it.
-                        if (flag3 == false && Table.instance.dice1.GetComponent<Dice>().value + this.columnNo > 25)
+                        if (hasCheckerBehind == false && Table.instance.dice1.GetComponent<Dice>().value + this.columnNo > 25)
                         {
                             if (visual == true)
                             {
-                                (Table.instance.columns[25].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                Table.instance.columns[25].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                 Table.instance.columns[25].unlocked = true;
                             }
-                            flag = true;
+                            isMovePossible = true;
                         }
 
                     }
@@ -551,19 +550,19 @@ public class Checker : MonoBehaviour
                 {
                     if (visual == true)
                     {
-                        (Table.instance.columns[25].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                        Table.instance.columns[25].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                         Table.instance.columns[25].unlocked = true;
                     }
-                    flag = true;
+                    isMovePossible = true;
                 }
                 else
                 {
-                    bool flag3 = false;
+                    bool hasCheckerBehind = false;
 
                     if (Table.instance.dice1.GetComponent<Dice>().value > 0)
                     {
-                        // flag3 is not reset between the two dice, but both loops scan the same
-                        // columns, so the result is the same.
+                        // hasCheckerBehind is not reset between the two dice, but both loops scan the
+                        // same columns, so the result is the same.
                         for (int j = this.columnNo - 1; j >= 19; j--)
                         {
                             if (Table.instance.columns[j].columnCheckers.Count > 0)
@@ -571,20 +570,20 @@ public class Checker : MonoBehaviour
                                 if ((Table.instance.columns[j].columnCheckers.Count == 1 && Table.instance.columns[j].columnCheckers[0].type == Checker.WHITE) ||
                                     (Table.instance.columns[j].columnCheckers.Count > 1 && Table.instance.columns[j].columnCheckers[1].type == Checker.WHITE))
                                 {
-                                    flag3 = true;
+                                    hasCheckerBehind = true;
                                     break;
                                 }
                             }
                         }
 
-                        if (flag3 == false && Table.instance.dice1.GetComponent<Dice>().value + this.columnNo > 25)
+                        if (hasCheckerBehind == false && Table.instance.dice1.GetComponent<Dice>().value + this.columnNo > 25)
                         {
                             if (visual == true)
                             {
-                                (Table.instance.columns[25].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                Table.instance.columns[25].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                 Table.instance.columns[25].unlocked = true;
                             }
-                            flag = true;
+                            isMovePossible = true;
                         }
                     }
 
@@ -597,27 +596,27 @@ public class Checker : MonoBehaviour
                                 if ((Table.instance.columns[j].columnCheckers.Count == 1 && Table.instance.columns[j].columnCheckers[0].type == Checker.WHITE) ||
                                     (Table.instance.columns[j].columnCheckers.Count > 1 && Table.instance.columns[j].columnCheckers[1].type == Checker.WHITE))
                                 {
-                                    flag3 = true;
+                                    hasCheckerBehind = true;
                                     break;
                                 }
                             }
                         }
 
-                        if (flag3 == false && Table.instance.dice2.GetComponent<Dice>().value + this.columnNo > 25)
+                        if (hasCheckerBehind == false && Table.instance.dice2.GetComponent<Dice>().value + this.columnNo > 25)
                         {
                             if (visual == true)
                             {
-                                (Table.instance.columns[25].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                Table.instance.columns[25].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                 Table.instance.columns[25].unlocked = true;
                             }
-                            flag = true;
+                            isMovePossible = true;
                         }
 
                     }
                 }
             }
 
-            return flag;
+            return isMovePossible;
         }
         else
         {
@@ -635,10 +634,10 @@ public class Checker : MonoBehaviour
                             {
                                 if (visual == true)
                                 {
-                                    (Table.instance.columns[i].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                    Table.instance.columns[i].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                     Table.instance.columns[i].unlocked = true;
                                 }
-                                flag = true;
+                                isMovePossible = true;
                             }
                         }
                     }
@@ -656,10 +655,10 @@ public class Checker : MonoBehaviour
                         {
                             if (visual == true)
                             {
-                                (Table.instance.columns[i].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                Table.instance.columns[i].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                 Table.instance.columns[i].unlocked = true;
                             }
-                            flag = true;
+                            isMovePossible = true;
                         }
 
                     }
@@ -675,10 +674,10 @@ public class Checker : MonoBehaviour
                         {
                             if (visual == true)
                             {
-                                (Table.instance.columns[i].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                Table.instance.columns[i].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                 Table.instance.columns[i].unlocked = true;
                             }
-                            flag = true;
+                            isMovePossible = true;
                         }
 
                     }
@@ -696,11 +695,11 @@ public class Checker : MonoBehaviour
                             {
                                 if (visual == true)
                                 {
-                                    (Table.instance.columns[i].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                    Table.instance.columns[i].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                     Table.instance.columns[i].unlocked = true;
                                 }
 
-                                flag = true;
+                                isMovePossible = true;
                             }
 
                         }
@@ -712,7 +711,7 @@ public class Checker : MonoBehaviour
             {
                 if (Table.instance.dice1.GetComponent<Dice>().value > 0 && Table.instance.dice2.GetComponent<Dice>().value > 0 && Table.instance.dice1.GetComponent<Dice>().value == Table.instance.dice2.GetComponent<Dice>().value && Table.instance.doubleMoveCount > 0)
                 {
-                    bool flag2 = false;
+                    bool isExactCollect = false;
                     for (int j = 0; j <= Table.instance.doubleMoveCount; j++)
                     {
                         // Black's exact bear-off lands on column 0.
@@ -720,18 +719,18 @@ public class Checker : MonoBehaviour
                         {
                             if (visual == true)
                             {
-                                (Table.instance.columns[0].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                Table.instance.columns[0].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                 Table.instance.columns[0].unlocked = true;
                             }
-                            flag = true;
-                            flag2 = true;
+                            isMovePossible = true;
+                            isExactCollect = true;
                             break;
                         }
                     }
 
-                    if (flag2 == false)
+                    if (isExactCollect == false)
                     {
-                        bool flag3 = false;
+                        bool hasCheckerBehind = false;
                         // For black the home section is columns 1 to 6, so the pieces that block
                         // an oversized bear-off are on columns above this one up to 6.
                         for (i = this.columnNo + 1; i <= 6; i++)
@@ -741,7 +740,7 @@ public class Checker : MonoBehaviour
                                 if ((Table.instance.columns[i].columnCheckers.Count == 1 && Table.instance.columns[i].columnCheckers[0].type == Checker.BLACK) ||
                                     (Table.instance.columns[i].columnCheckers.Count > 1 && Table.instance.columns[i].columnCheckers[1].type == Checker.BLACK))
                                 {
-                                    flag3 = true;
+                                    hasCheckerBehind = true;
                                     break;
                                 }
                             }
@@ -749,14 +748,14 @@ public class Checker : MonoBehaviour
 
                         // For example a black piece on column 2 with a 4 overshoots column 0 and
                         // may bear off when columns 3 to 6 hold no black piece.
-                        if (flag3 == false && Table.instance.dice1.GetComponent<Dice>().value > this.columnNo)
+                        if (hasCheckerBehind == false && Table.instance.dice1.GetComponent<Dice>().value > this.columnNo)
                         {
                             if (visual == true)
                             {
-                                (Table.instance.columns[0].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                Table.instance.columns[0].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                 Table.instance.columns[0].unlocked = true;
                             }
-                            flag = true;
+                            isMovePossible = true;
                         }
 
                     }
@@ -767,14 +766,14 @@ public class Checker : MonoBehaviour
                 {
                     if (visual == true)
                     {
-                        (Table.instance.columns[0].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                        Table.instance.columns[0].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                         Table.instance.columns[0].unlocked = true;
                     }
-                    flag = true;
+                    isMovePossible = true;
                 }
                 else
                 {
-                    bool flag3 = false;
+                    bool hasCheckerBehind = false;
 
                     if (Table.instance.dice1.GetComponent<Dice>().value > 0)
                     {
@@ -785,20 +784,20 @@ public class Checker : MonoBehaviour
                                 if ((Table.instance.columns[j].columnCheckers.Count == 1 && Table.instance.columns[j].columnCheckers[0].type == Checker.BLACK) ||
                                     (Table.instance.columns[j].columnCheckers.Count > 1 && Table.instance.columns[j].columnCheckers[1].type == Checker.BLACK))
                                 {
-                                    flag3 = true;
+                                    hasCheckerBehind = true;
                                     break;
                                 }
                             }
                         }
 
-                        if (flag3 == false && Table.instance.dice1.GetComponent<Dice>().value > this.columnNo)
+                        if (hasCheckerBehind == false && Table.instance.dice1.GetComponent<Dice>().value > this.columnNo)
                         {
                             if (visual == true)
                             {
-                                (Table.instance.columns[0].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                Table.instance.columns[0].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                 Table.instance.columns[0].unlocked = true;
                             }
-                            flag = true;
+                            isMovePossible = true;
                         }
                     }
 
@@ -811,26 +810,26 @@ public class Checker : MonoBehaviour
                                 if ((Table.instance.columns[j].columnCheckers.Count == 1 && Table.instance.columns[j].columnCheckers[0].type == Checker.BLACK) ||
                                     (Table.instance.columns[j].columnCheckers.Count > 1 && Table.instance.columns[j].columnCheckers[1].type == Checker.BLACK))
                                 {
-                                    flag3 = true;
+                                    hasCheckerBehind = true;
                                     break;
                                 }
                             }
                         }
 
-                        if (flag3 == false && Table.instance.dice2.GetComponent<Dice>().value > this.columnNo)
+                        if (hasCheckerBehind == false && Table.instance.dice2.GetComponent<Dice>().value > this.columnNo)
                         {
                             if (visual == true)
                             {
-                                (Table.instance.columns[0].GetComponent<MeshRenderer>() as MeshRenderer).material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
+                                Table.instance.columns[0].GetComponent<MeshRenderer>().material.SetColor("_Color", new Color(255f, 255f, 0f, 0.45f));
                                 Table.instance.columns[0].unlocked = true;
                             }
-                            flag = true;
+                            isMovePossible = true;
                         }
                     }
                 }
             }
 
-            return flag;
+            return isMovePossible;
 
         }
 
