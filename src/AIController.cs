@@ -701,7 +701,6 @@ public class AIController : Controller {
         }
 
         SortList();
-        return;
     }
     /// <summary>
     /// Draws entries one at a time without replacement, so every order is equally likely. The int
@@ -750,7 +749,7 @@ public class AIController : Controller {
         // Both bounds are ints, so this is the int overload and gives 0..99 stored as a float.
         // Medium then does the full sort for 81..99 (19%), doors only for 11..80 (70%) and random
         // order for 0..10 (11%). Hard does 79% full, 17% doors only and 4% random.
-        float i = UnityEngine.Random.Range(0, 100);
+        float chance = UnityEngine.Random.Range(0, 100);
 
         if (Table.AILevel == (int)Table.AILevels.easy)
         {
@@ -758,11 +757,11 @@ public class AIController : Controller {
         }
         else if (Table.AILevel == (int)Table.AILevels.medium)
         {
-            if (i > 80)
+            if (chance > 80)
             {
                 possibleMovesBestSort(true);
             }
-            else if (i > 10)
+            else if (chance > 10)
             {
                 possibleMovesBestSort(false);
             }
@@ -773,11 +772,11 @@ public class AIController : Controller {
         }
         else if (Table.AILevel == (int)Table.AILevels.hard)
         {
-            if (i > 20)
+            if (chance > 20)
             {
                 possibleMovesBestSort(true);
             }
-            else if (i > 3)
+            else if (chance > 3)
             {
                 possibleMovesBestSort(false);
             }

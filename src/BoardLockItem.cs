@@ -21,20 +21,20 @@ public class BoardLockItem : MonoBehaviour {
 	public void onBuyClicked() {
 		if (!SocketNode.isConnected()) {
 			MessageDialog _dialog = MessageDialog.show ("FIRST_YOU_NEED_TO_LOGIN", "YES", "NO", "WARNING", true);
-			_dialog.onOkSelected (new MessageDialog.OkResultAction (onYouNeedToLoginConfirmed));
+			_dialog.onOkSelected (onYouNeedToLoginConfirmed);
 			return;
 		}
 		if (UserData.player.credits >= Common.boardPrices.list [id].i) {
 			MessageDialog _dialog = MessageDialog.show ("ARE_YOU_SURE_TO_BUY_THIS_BOARD", "YES", "NO", "WARNING", true);
-			_dialog.onOkSelected (new MessageDialog.OkResultAction (onBuyConfirmed));
+			_dialog.onOkSelected (onBuyConfirmed);
 		} else {
 			MessageDialog _dialog = MessageDialog.show ("YOU_HAVE_NOT_ENOUGH_CREDITS", "BUY", "CANCEL", "WARNING", true);
-			_dialog.onOkSelected (new MessageDialog.OkResultAction (onShopConfirmed));
+			_dialog.onOkSelected (onShopConfirmed);
 		}
 	}
 
 	private void onYouNeedToLoginConfirmed () {
-		SocketNode.init (new SocketNode.SocketAction (onLoginComplete));
+		SocketNode.init (onLoginComplete);
 	}
 
 	private void onLoginComplete(JSONObject msg) {
@@ -52,7 +52,7 @@ public class BoardLockItem : MonoBehaviour {
 
 		Common.buyBoard (id);
 
-		SocketNode.addListener ("buyBoardResponse", new SocketNode.SocketAction (onBuyBoardResponse));
+		SocketNode.addListener ("buyBoardResponse", onBuyBoardResponse);
 		JSONObject _jsonObject = new JSONObject (JSONObject.Type.OBJECT);
 		_jsonObject.AddField ("credit", Common.boardPrices.list [id].i);
 		_jsonObject.AddField ("boards", Common.ownedBoards);

@@ -25,9 +25,9 @@ public class Column : MonoBehaviour {
 	}
 
 	public void fromJson(JSONObject _json) {
-		columnNo = (int)_json.GetField ("columnNo").i;
+		columnNo = _json.GetField ("columnNo").i;
 
-		unlocked = (bool)_json.GetField ("unlocked").b;
+		unlocked = _json.GetField ("unlocked").b;
 
 		for(int i = 0; i < _json.GetField("columnCheckers").list.Count; i++) {
 		}

@@ -118,10 +118,10 @@ public class Common : MonoBehaviour
             _string = (-1 * _value) + string.Empty;
         }
 
-        int suffixCount = Mathf.FloorToInt((float)(_string.Length / 3));
+        int suffixCount = Mathf.FloorToInt(_string.Length / 3);
 
         // With 3, 6 or 9 digits no period goes before the first group.
-        if (_string.Length / 3f == Mathf.Floor((float)(_string.Length / 3)))
+        if (_string.Length / 3f == Mathf.Floor(_string.Length / 3))
         {
             suffixCount--;
         }

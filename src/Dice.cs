@@ -7,18 +7,15 @@ public class Dice : UnityEngine.MonoBehaviour
 
     public Dice() 
     {
-       return;
     }
 
     // Start is called before the first frame update
     private void Start()
     {
-        return;
     }
 
     // Update is called once per frame
     private void Update()
     {
-        return;
     }
 }

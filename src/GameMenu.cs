@@ -44,7 +44,7 @@ public class GameMenu : MonoBehaviour {
 				howtoSlideDice.gameObject.SetActive (false);
 			}
 		}
-		SocketNode.addListener ("rivalLeftTable", new SocketNode.SocketAction (onRivalLeftTable));
+		SocketNode.addListener ("rivalLeftTable", onRivalLeftTable);
 
 		setGameWin (0);
 
@@ -78,13 +78,13 @@ public class GameMenu : MonoBehaviour {
 		iLeaveTheGame = false;
 		MessageDialog _dialog = MessageDialog.show (Lang.getText("PLAYER_HAS_LEFT_THE_BOARD", new object[]{UserData.rival.username}), 
 			Lang.getText("RETURN"), "", Lang.getText("WARNING"), false);
-		_dialog.onOkSelected (new MessageDialog.OkResultAction (onQuitToMenuConfirmed));
+		_dialog.onOkSelected (onQuitToMenuConfirmed);
 	}
 
 	public void onPauseClicked() {
 		iLeaveTheGame = true;
 		MessageDialog _dialog = MessageDialog.show ("ARE_YOU_SURE_TO_EXIT_TO_MENU", "YES", "NO", "WARNING", true);
-		_dialog.onOkSelected (new MessageDialog.OkResultAction (onQuitToMenuConfirmed));
+		_dialog.onOkSelected (onQuitToMenuConfirmed);
 	}
 
 	private void onQuitToMenuConfirmed() {
@@ -94,7 +94,7 @@ public class GameMenu : MonoBehaviour {
 				SocketNode.emit ("leaveTable", _jsonObject);
 			}
 
-			AdsManager.instance.showInterstitial(new AdsManager.IntersitialResult(onAfterInterstitial));			
+			AdsManager.instance.showInterstitial(onAfterInterstitial);			
 		} else {
 			ResultDialog.show (true, UserData.rival.currentWinGame);
 			Table.gameNO = -1;

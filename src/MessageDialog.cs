@@ -29,7 +29,7 @@ public class MessageDialog : MonoBehaviour
 	{
 		if (!m_instance)
 		{
-			m_instance = GameObject.Instantiate(PrefabsCache.instance.messageDialogPrefab) as MessageDialog;
+			m_instance = GameObject.Instantiate(PrefabsCache.instance.messageDialogPrefab);
 			m_instance.name = "MessageDialog";
 			GameObject _canvas = GameObject.Find("Canvas");
 			// Assumes a GameObject named "Canvas" exists, since Find returns null and SetParent

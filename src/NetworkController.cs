@@ -5,13 +5,13 @@ public class NetworkController : Controller {
 
 	public override void init() {
 		base.init();
-		SocketNode.addListener("rollDice", new SocketNode.SocketAction(onRollDice));
-		SocketNode.addListener("playChecker", new SocketNode.SocketAction(onPlayChecker));
+		SocketNode.addListener("rollDice", onRollDice);
+		SocketNode.addListener("playChecker", onPlayChecker);
 	}
 
 	void onRollDice(JSONObject _json) {
-		int value1 = (int)_json.GetField("dice1").i;
-		int value2 = (int)_json.GetField("dice2").i;
+		int value1 = _json.GetField("dice1").i;
+		int value2 = _json.GetField("dice2").i;
 		Table.instance.dice1.GetComponent<Dice>().value = value1;
 		Table.instance.dice2.GetComponent<Dice>().value = value2;
 		Table.instance.doubleMoveCount = value1 == value2 ? 4 : 0;
@@ -24,14 +24,14 @@ public class NetworkController : Controller {
 			return;
 		}
 		JSONObject prevChecker = _json.GetField("prevChecker");
-		List<Checker> source = Table.instance.columns[(int)prevChecker.GetField("columnNo").i].columnCheckers;
-		int rowNo = (int)prevChecker.GetField("rowNo").i;
+		List<Checker> source = Table.instance.columns[prevChecker.GetField("columnNo").i].columnCheckers;
+		int rowNo = prevChecker.GetField("rowNo").i;
 		Checker checker = rowNo < source.Count && source[rowNo].type == player.type ? source[rowNo] : source.FindLast(item => item.type == player.type);
 		source.Remove(checker);
-		Table.instance.columns[(int)_json.GetField("checker").GetField("columnNo").i].columnCheckers.Add(checker);
+		Table.instance.columns[_json.GetField("checker").GetField("columnNo").i].columnCheckers.Add(checker);
 		Table.instance.OrganizeCheckers();
 
-		int endTurn = (int)_json.GetField("endTurn").i;
+		int endTurn = _json.GetField("endTurn").i;
 		if (endTurn == 1) {
 			Table.instance.EndTurn();
 		} else if (endTurn == 2) {

@@ -37,7 +37,7 @@ public class PrefabsCache : MonoBehaviour
 		if (!m_instance)
 		{
 			// Throws if no PrefabsCache prefab exists in a Resources folder.
-			GameObject _object = GameObject.Instantiate((GameObject)Resources.Load("PrefabsCache", typeof(GameObject))) as GameObject;
+			GameObject _object = GameObject.Instantiate((GameObject)Resources.Load("PrefabsCache", typeof(GameObject)));
 			_object.name = "PrefabsCache";
 			m_instance = _object.GetComponent<PrefabsCache>();
 		}

@@ -29,7 +29,7 @@ public class ProfileDialog : MonoBehaviour
 	{
 		if (!m_instance)
 		{
-			m_instance = GameObject.Instantiate(PrefabsCache.instance.profileDialogPrefab) as ProfileDialog;
+			m_instance = GameObject.Instantiate(PrefabsCache.instance.profileDialogPrefab);
 			m_instance.name = "ProfileDialog";
 			GameObject _canvas = GameObject.Find("Canvas");
 			m_instance.transform.SetParent (_canvas.transform);
@@ -87,7 +87,7 @@ public class ProfileDialog : MonoBehaviour
 		// Reuses the login callback to fill in avatar, name and stats on open.
 		onFacebookLoginComplete (null);
 		
-		SocketNode.addListener("getRankResponse", onGetRankingsResponse);
+		SocketNode.addListener("getRankResponse", onGetRankResponse);
 		JSONObject _params = new JSONObject(JSONObject.Type.OBJECT);
 		
 		SocketNode.emit("getRank", _params );
@@ -95,7 +95,7 @@ public class ProfileDialog : MonoBehaviour
 		return this;
 	}
 	
-	public void onGetRankingsResponse(JSONObject msg)
+	public void onGetRankResponse(JSONObject msg)
 	{
 		// One-shot listener, removed on the first reply to getRank or when the dialog closes.
 		SocketNode.removeListener("getRankResponse");
@@ -130,7 +130,7 @@ public class ProfileDialog : MonoBehaviour
 		}
 		profileUsername.text = UserData.player.username;
 
-		float _totalGames = (float) UserData.player.won + (float) UserData.player.lost;
+		float _totalGames = UserData.player.won + UserData.player.lost;
 		// Divisor of 1 with no games played gives zero-length bars instead of dividing by zero.
 		float _divisor = _totalGames > 0 ? _totalGames : 1f;
 		// Example: 3 won, 1 lost gives fills of 0.75 and 0.235 and widths of 450 and 150 out of

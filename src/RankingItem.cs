@@ -31,7 +31,7 @@ public class RankingItem : MonoBehaviour
 		else
 		{
 			// Example: 7 won, 3 lost shows 0.700.
-			ratioText.text = string.Format("{0:0.000}", (float) _won / ((float) _won + (float) _lost));
+			ratioText.text = string.Format("{0:0.000}", (float) _won / (_won + _lost));
 		}
 		pointText.text = Common.addSeperator(_points);
 

@@ -22,7 +22,7 @@ public class RankingsDialog : MonoBehaviour
 	{
 		if (!m_instance)
 		{
-			m_instance = GameObject.Instantiate(PrefabsCache.instance.rankingsDialogPrefab) as RankingsDialog;
+			m_instance = GameObject.Instantiate(PrefabsCache.instance.rankingsDialogPrefab);
 			m_instance.name = "RankingsDialog";
 			GameObject _canvas = GameObject.Find("Canvas");
 			m_instance.transform.SetParent (_canvas.transform);
@@ -104,7 +104,7 @@ public class RankingsDialog : MonoBehaviour
 
 		for (int _i=0; _i<msg.Count; _i++)
 		{
-			RankingItem _item = (RankingItem) GameObject.Instantiate(rankingItemPrefab);
+			RankingItem _item = GameObject.Instantiate(rankingItemPrefab);
 			_item.transform.SetParent(rankingsRoot);
 			// Rows stack downward 100 units apart with 80 high rows, leaving a 20 unit gap.
 			_item.rect.anchoredPosition = new Vector2(0, -_total*100);

@@ -22,7 +22,7 @@ public class ResultDialog : MonoBehaviour
     {
          if (!m_instance)
         {   
-            m_instance = Instantiate(PrefabsCache.instance.ResultDialogPrefab) as ResultDialog;
+            m_instance = Instantiate(PrefabsCache.instance.ResultDialogPrefab);
 
             m_instance.name = "ResultDialog";
             GameObject rootCanvas = GameObject.Find("Canvas");

@@ -15,7 +15,7 @@ public class SceneTransition : MonoBehaviour {
 
   private static SceneTransition getInstance() {
     if (m_instance == null) {
-      m_instance = Instantiate(PrefabsCache.instance.sceneTransitionPrefab) as SceneTransition;
+      m_instance = Instantiate(PrefabsCache.instance.sceneTransitionPrefab);
       m_instance.name = "SceneTransition";
       m_instance.setTransform();
     }
@@ -23,13 +23,11 @@ public class SceneTransition : MonoBehaviour {
   }
 
   public static void loadScene(string _sceneName) {
-    SceneTransition instance = getInstance();
-    instance.showClass(_sceneName);
+    getInstance().showClass(_sceneName);
   }
 
   public static void hide() {
-    SceneTransition instance = getInstance();
-    instance.hideClass();
+    getInstance().hideClass();
   }
 
   public void setTransform() {

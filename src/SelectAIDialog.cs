@@ -21,7 +21,7 @@ public class SelectAIDialog : MonoBehaviour
 
 	private static SelectAIDialog getInstance() {
 		if (m_instance == null) {
-			m_instance = Instantiate(PrefabsCache.instance.selectAIDialogPrefab) as SelectAIDialog;
+			m_instance = Instantiate(PrefabsCache.instance.selectAIDialogPrefab);
 			m_instance.name = "SelectAIDialog";
 			GameObject go = GameObject.Find ("Canvas");
 			m_instance.transform.SetParent (go.transform);
@@ -37,8 +37,7 @@ public class SelectAIDialog : MonoBehaviour
 	public static SelectAIDialog show() {
 		if (m_instance != null)
 			m_instance = null;
-		SelectAIDialog instance = getInstance();
-		return instance.showClass();
+		return getInstance().showClass();
 	}
 
 	public SelectAIDialog onOkSelected(OkResultAction _action) {

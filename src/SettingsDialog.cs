@@ -21,7 +21,7 @@ public class SettingsDialog : MonoBehaviour
 
 	private static SettingsDialog getInstance() {
 		if (m_instance == null) {
-			m_instance = Instantiate(PrefabsCache.instance.settingsDialogPrefab) as SettingsDialog;
+			m_instance = Instantiate(PrefabsCache.instance.settingsDialogPrefab);
 			m_instance.name = "SettingsDialog";
 			GameObject go = GameObject.Find ("Canvas");
 			m_instance.transform.SetParent (go.transform);
@@ -37,8 +37,7 @@ public class SettingsDialog : MonoBehaviour
 	public static SettingsDialog show() {
         if (m_instance != null)
             m_instance = null;
-		SettingsDialog instance = getInstance();
-		return instance.showClass();
+		return getInstance().showClass();
 	}
 
 	public SettingsDialog showClass() {

@@ -22,7 +22,7 @@ public class ShopDialog : MonoBehaviour
 
     private static ShopDialog getInstance() {
         if (m_instance == null) {
-            m_instance = Instantiate(PrefabsCache.instance.shopDialogPrefab) as ShopDialog;
+            m_instance = Instantiate(PrefabsCache.instance.shopDialogPrefab);
             m_instance.name = "ShopDialog";
             GameObject go = GameObject.Find ("Canvas");
             m_instance.transform.SetParent (go.transform);
@@ -37,8 +37,7 @@ public class ShopDialog : MonoBehaviour
     public static ShopDialog show() {
         if (m_instance != null)
             m_instance = null;
-        ShopDialog instance = getInstance();
-        return instance.showClass();
+        return getInstance().showClass();
     }
 
     public ShopDialog showClass() {
@@ -54,11 +53,11 @@ public class ShopDialog : MonoBehaviour
         cancelButtonRect.transform.DOScale(1, tweenDuration).SetDelay(tweenDuration).SetEase(Ease.OutBounce);
         
         for (int i = 0; i < 4; i++) {
-            int tmp = 5;
-            if (i == 1) {tmp = 20;}
-            if (i == 2) {tmp = 50;}
-            if (i == 3) {tmp = 100;}
-            priceTexts[i].text = Lang.getText("SHOP_CREDITS", tmp, IAPUtils.instance.getProductLocalizedString(tmp + "credits"));
+            int credits = 5;
+            if (i == 1) {credits = 20;}
+            if (i == 2) {credits = 50;}
+            if (i == 3) {credits = 100;}
+            priceTexts[i].text = Lang.getText("SHOP_CREDITS", credits, IAPUtils.instance.getProductLocalizedString(credits + "credits"));
         }
         
         priceTexts[4].text = Lang.getText("SHOP_WATCH_VIDEO", 1);
