@@ -107,7 +107,7 @@ public class WaitForRivalDialog : MonoBehaviour {
 
     private void onMatchStartResponse(JSONObject _msg) {
         UserData.rival.type = _msg.GetField("type").i;
-        UserData.player.type = _msg.GetField("type").i == 0 ? Table.BLACK : Table.WHITE;
+        UserData.player.type = _msg.GetField("type").i == Table.WHITE ? Table.BLACK : Table.WHITE;
         if (isHiding) return;
         hideClass();
     }
